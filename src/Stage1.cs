@@ -138,11 +138,8 @@ public class Stage1 : Stage
         yield return Msg("このしみはなんでしょう？", zyosyuKao, NewNovelScreenMgr.FaceType.Right);
         yield return Msg("ふむ・・・黒いな何かの液体の跡のようだが？", tanteiKao, NewNovelScreenMgr.FaceType.Left);
 
-        // The stain is hidden only after the pickup panel closes, so the stain and the panel never
-        // change at once.
+        // The stain stays shown: the coin is dropped on it next.
         yield return GetItem(coinDef);
-
-        kuroshimi.gameObject.SetActive(false);
 
         // The drag hint appears only once per play-through, whether the first item came from the
         // stain or from a coin.

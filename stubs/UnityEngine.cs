@@ -34,8 +34,11 @@ namespace UnityEngine {
             transform = AddComponent<RectTransform>();
         }
 
-        public T AddComponent<T>() where T : Component, new() {
-            var component = new T { gameObject = this };
+        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+
+        public Component AddComponent(Type type) {
+            var component = (Component)Activator.CreateInstance(type, true);
+            component.gameObject = this;
             components.Add(component);
             if (component is MonoBehaviour behaviour) {
                 Engine.behaviours.Add(behaviour);
