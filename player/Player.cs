@@ -68,6 +68,7 @@ public class Player {
         } else {
             Console.WriteLine("unknown command: " + line);
         }
+        Look(true);
         RunFrames();
     }
 
@@ -176,22 +177,28 @@ public class Player {
         var gameObject = transform.gameObject;
         var id = gameObject.GetInstanceID() + " ";
         var visible = gameObject.activeInHierarchy;
-        var hid = !visible && seen.TryGetValue(id + "visible", out var was) && was == "shown";
+        var wasVisible = seen.TryGetValue(id + "visible", out var was) && was == "shown";
+        var hid = wasVisible && !visible;
+        if (hid) {
+            foreach (var key in moving.Keys.Where(k => k.StartsWith(id)).ToList()) {
+                Settle(key);
+            }
+        }
         // Only the topmost object that was hidden is named; each object that appears is named.
         Note(id + "visible", gameObject.name + " ", visible ? "shown" : "hidden", print && !(hid && parentHid));
-        if (visible) {
-            var graphic = gameObject.GetComponent<Graphic>();
-            if (graphic != null) {
-                var color = graphic.color;
-                if (graphic is Image image) {
-                    Note(id + "sprite", gameObject.name + " sprite ", SpriteName(image), print);
-                }
-                Note(id + "color", gameObject.name + " color ", $"#{(int)(color.r * 255):X2}{(int)(color.g * 255):X2}{(int)(color.b * 255):X2}", print);
-                Move(id + "alpha", gameObject.name + " alpha", color.a.ToString("0.##"));
+        // What a hidden object holds is taken in silently, so that it prints as it changes when shown;
+        // a move starts from where the object stands when it appears.
+        var graphic = gameObject.GetComponent<Graphic>();
+        if (graphic != null) {
+            var color = graphic.color;
+            if (graphic is Image image) {
+                Note(id + "sprite", gameObject.name + " sprite ", SpriteName(image), print && visible);
             }
-            Move(id + "scale", gameObject.name + " scale", transform.localScale.ToString());
-            Move(id + "position", gameObject.name + " position", transform.localPosition.ToString());
+            Note(id + "color", gameObject.name + " color ", $"#{(int)(color.r * 255):X2}{(int)(color.g * 255):X2}{(int)(color.b * 255):X2}", print && visible);
+            Move(id + "alpha", gameObject.name + " alpha", color.a.ToString("0.##"), visible && wasVisible);
         }
+        Move(id + "scale", gameObject.name + " scale", transform.localScale.ToString(), visible && wasVisible);
+        Move(id + "position", gameObject.name + " position", transform.localPosition.ToString(), visible && wasVisible);
         for (var i = 0; i < transform.childCount; ++i) {
             Walk(transform.GetChild(i), hid, print);
         }
@@ -210,8 +217,8 @@ public class Player {
     }
 
     // A value that tweens move frame by frame: printed once, from where it started to where it settled.
-    void Move(string key, string label, string value) {
-        if (seen.TryGetValue(key, out var old) && old != value) {
+    void Move(string key, string label, string value, bool visible) {
+        if (visible && seen.TryGetValue(key, out var old) && old != value) {
             if (!moving.ContainsKey(key)) {
                 moving[key] = (label, old);
             }

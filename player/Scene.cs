@@ -23,11 +23,13 @@ public class Scene {
     static readonly Type[] stageTypes = { typeof(Stage1), typeof(Stage2), typeof(Stage3), typeof(Stage4), typeof(Stage5), typeof(Stage6), typeof(Stage7) };
 
     // Per stage: "object clickHandlers dropHandlers", "-" for none, "+" between handlers run in turn.
+    // haha's pudding handler runs first: a handler whose dialogue ends at once closes the shared
+    // novel screen, which would hide the line of the one before it.
     static readonly string[][] wiring = {
         new[] { "kuroshimi OnClickShimi OnDropShimi", "Slime OnClickSlime -", "Coin OnClickCoin -", "Marchant OnClickMarchant OnDropAtMarchant",
             "maouSlime OnClickMaouSlime -", "ika OnClickika OnDropika", "panthu OnClickpanthu OnDroppanthu", "hannnin OnClickhannin OnDrophannin" },
         new[] { "PoisonSlime OnClickPoisonSlime OnDropPaintAtPoisonSlime", "gomibako OnClickGomibako -", "tegami OnClickTegami -",
-            "netyan OnClicknetyan OnDropnetyankami", "haha OnClickhaha OnDrophahakami+OnDrophahapurin", "tantei OnClicktantei OnDroptanteikami",
+            "netyan OnClicknetyan OnDropnetyankami", "haha OnClickhaha OnDrophahapurin+OnDrophahakami", "tantei OnClicktantei OnDroptanteikami",
             "Gedoku OnClickGedoku -", "girl - OnDropAtGirl" },
         new[] { "Higaisha OnClickhigaisha -", "Samurai OnClicksamurai OnDropsamurai", "Ninzya OnClickninsha OnDropninzya", "Ago OnClickago OnDropago" },
         new[] { "Purin OnClickPurin -", "MaeReizouko OnClickReizouko -", "Haha OnClickhaha -", "Netyan OnClicknetyan OnDropnetyan",

@@ -79,9 +79,10 @@ namespace DG.Tweening {
 
             void Update() {
                 foreach (var tween in playing.ToArray()) {
+                    // A tween starts on the first frame after Play, from where its value is then.
                     elapsed.TryGetValue(tween, out var time);
-                    elapsed[tween] = time += Time.deltaTime;
                     tween.Goto(time);
+                    elapsed[tween] = time + Time.deltaTime;
                     if (tween.complete) playing.Remove(tween);
                 }
             }
