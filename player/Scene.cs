@@ -90,7 +90,9 @@ public class Scene {
     Stage BuildStage(int index) {
         var root = Child(stageScreen, "Stage" + (index + 1));
         root.SetActive(false);
-        Image(root, "Background"); // child 0, which Stage1 and Stage2 reset on enable
+        if (index < 2) {
+            Image(root, "Background"); // child 0, which Stage1 and Stage2 reset on enable
+        }
         var stage = (Stage)root.AddComponent(stageTypes[index]);
         Fill(stage);
         Layout(stage);
@@ -112,7 +114,7 @@ public class Scene {
 
     // What the scripts find by place or name, and how each stage's objects stand at the start.
     static void Layout(Stage stage) {
-        var background = stage.transform.GetChild(0).gameObject;
+        var background = stage.transform.Find("Background")?.gameObject;
         switch (stage) {
             case Stage1 stage1:
                 stage1.kuroshimi.transform.SetParent(background.transform);

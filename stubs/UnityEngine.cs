@@ -81,7 +81,7 @@ namespace UnityEngine {
         public Vector3 localScale { get; set; } = Vector3.one;
         public Vector3 localPosition { get; set; }
 
-        public void SetParent(Transform newParent, bool worldPositionStays = true) {
+        public void SetParent(Transform newParent) {
             var was = gameObject.activeInHierarchy;
             parent?.children.Remove(this);
             parent = newParent;
@@ -251,7 +251,7 @@ namespace UnityEngine {
 
     public struct Color {
         public float r, g, b, a;
-        public Color(float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
+        public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
     }
 
     public struct Color32 {
