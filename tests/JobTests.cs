@@ -31,7 +31,7 @@ public class JobTests {
     public void Stage1TheWrongAccusations() {
         var play = new Play();
         var ika = play.Do("click kuroshimi", "drop coin kuroshimi", "click ika", "drop coin ika");
-        Play.InOrder(ika, "こうしてイカは無実の罪で警察へ連行されていきました。", "ending: SLIME_TUYOI");
+        Play.InOrder(ika, "こうしてイカは無実の罪で警察へ連行されていきました。", "AlphaFilter alpha 0 -> 1", "play sabisiiMuraBGM", "ending: SLIME_TUYOI");
         play.Do("tap");
         Assert.IsType<Stage1>(play.Stage);
         Assert.True(play.Shown("kuroshimi"));

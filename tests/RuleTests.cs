@@ -22,16 +22,16 @@ public class RuleTests {
     public void OnViewPlaysTheSuspectsOncePerPlayOfTheStage() {
         var play = new Play();
         play.Do();
-        Assert.Equal(0, Play.Lines(play.Do("right", "left")));
+        Assert.Equal(0, Play.Lines(play.Do("right")));
         play.Do("click kuroshimi", "drop coin kuroshimi");
-        Assert.Equal(3, Play.Lines(play.Do("right")));
-        Assert.Equal(0, Play.Lines(play.Do("left", "right")));
-        play.Do("click ika", "drop coin ika", "tap");
-        // The retry resets the stage: no intro before the stain, and ika must be questioned again.
+        Assert.Equal(3, Play.Lines(play.Do("left")));
         Assert.Equal(0, Play.Lines(play.Do("right", "left")));
+        play.Do("click ika", "drop coin ika", "tap");
+        // The retry resets the stage: back to view 0, no intro before the stain, ika to question again.
+        Assert.Equal(0, Play.Lines(play.Do("right")));
         play.Do("click kuroshimi", "drop coin kuroshimi");
         Assert.Equal(0, Play.Lines(play.Do("drop coin ika")));
-        Assert.Equal(3, Play.Lines(play.Do("right")));
+        Assert.Equal(3, Play.Lines(play.Do("left")));
     }
 
     [Fact]
