@@ -217,8 +217,8 @@ public class Player {
     }
 
     // A value that tweens move frame by frame: printed once, from where it started to where it settled.
-    void Move(string key, string label, string value, bool visible) {
-        if (visible && seen.TryGetValue(key, out var old) && old != value) {
+    void Move(string key, string label, string value, bool shownBefore) {
+        if (shownBefore && seen.TryGetValue(key, out var old) && old != value) {
             if (!moving.ContainsKey(key)) {
                 moving[key] = (label, old);
             }
