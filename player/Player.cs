@@ -43,7 +43,14 @@ public class Player {
 
     StageScreenMgr Mgr => scene.stageScreenMgr;
 
-    bool Covered => scene.novel.gameObject.activeSelf || Mgr.alphaFilter.activeSelf || Mgr.topLevelFilter.activeSelf || scene.ends.gameObject.activeSelf;
+    // False, and says so, while a line, options, the item panel, a filter or the ending covers the stage.
+    bool Reachable() {
+        var covered = scene.novel.gameObject.activeSelf || Mgr.alphaFilter.activeSelf || Mgr.topLevelFilter.activeSelf || scene.ends.gameObject.activeSelf;
+        if (covered) {
+            Console.WriteLine("the screen is covered");
+        }
+        return !covered;
+    }
 
     /// <summary>Carries out one typed line, then runs ten seconds of frames.</summary>
     public void Command(string line) {
@@ -54,12 +61,12 @@ public class Player {
         } else if (words.Length == 1 && int.TryParse(verb, out var option)) {
             Pick(option);
         } else if ((verb == "left" || verb == "right") && words.Length == 1) {
-            if (Covered) {
-                Console.WriteLine("the screen is covered");
-            } else if (verb == "left") {
-                Mgr.OnClickLeft();
-            } else {
-                Mgr.OnClickRight();
+            if (Reachable()) {
+                if (verb == "left") {
+                    Mgr.OnClickLeft();
+                } else {
+                    Mgr.OnClickRight();
+                }
             }
         } else if (verb == "click" && words.Length == 2) {
             Click(words[1]);
@@ -122,8 +129,7 @@ public class Player {
 
     // The shown object of that name on the current stage, when nothing covers the stage.
     Scene.Target Find(string name) {
-        if (Covered) {
-            Console.WriteLine("the screen is covered");
+        if (!Reachable()) {
             return null;
         }
         var stage = Mgr.stages[Mgr.stageIndex];
