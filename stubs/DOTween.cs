@@ -10,6 +10,7 @@ namespace DG.Tweening {
 
     public abstract class Tween {
         internal float duration;
+        internal float elapsed; // while played on its own
         bool started;
         internal bool complete;
 
@@ -75,14 +76,11 @@ namespace DG.Tweening {
         }
 
         class TweenRunner : MonoBehaviour {
-            readonly Dictionary<Tween, float> elapsed = new Dictionary<Tween, float>();
-
             void Update() {
                 foreach (var tween in playing.ToArray()) {
                     // A tween starts on the first frame after Play, from where its value is then.
-                    elapsed.TryGetValue(tween, out var time);
-                    tween.Goto(time);
-                    elapsed[tween] = time + Time.deltaTime;
+                    tween.Goto(tween.elapsed);
+                    tween.elapsed += Time.deltaTime;
                     if (tween.complete) playing.Remove(tween);
                 }
             }
