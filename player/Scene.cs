@@ -128,6 +128,7 @@ public class Scene {
                 stage1.marchantCoin.color = new Color(1, 1, 1, 0);
                 break;
             case Stage2 stage2:
+                stage2.tegami.transform.SetParent(background.transform);
                 WithSlash(Image(background, "PoisonSlime"));
                 WithSlash(Image(background, "PoisonSlime"));
                 Image(background, "TapArea");

@@ -70,6 +70,9 @@ public class Stage1 : Stage
         hanninflg = false;
         panthuflg = false;
         consumedCoin = 0;
+        hannnin.SetActive(false);
+        ika.SetActive(false);
+        panthu.SetActive(false);
         if (!originalMaouSlimeScale.HasValue)
         {
             originalMaouSlimeScale = maouSlime.localScale;

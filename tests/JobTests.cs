@@ -35,6 +35,7 @@ public class JobTests {
         play.Do("tap");
         Assert.IsType<Stage1>(play.Stage);
         Assert.True(play.Shown("kuroshimi"));
+        Assert.False(play.Shown("hannnin") || play.Shown("ika") || play.Shown("panthu"));
         Assert.Empty(play.Items);
         var panthu = play.Do("click kuroshimi", "drop coin kuroshimi", "click panthu", "drop coin panthu");
         Play.InOrder(panthu, "こうしてパンツをかぶっていた男は無実の罪で警察へ連れて行かれました。", "ending: SLIME_POISON");
@@ -77,11 +78,14 @@ public class JobTests {
     [Fact]
     public void Stage2CallingThePolice() {
         var play = new Play(2);
+        play.Do("click tegami");
         Assert.Contains("options: 0) 警察に電話する  1) しない", play.Do("click tantei"));
         Assert.Equal("there is no option 2 to pick\n", play.Type("2").Replace("\r", ""));
         var police = play.Do("0");
         Play.InOrder(police, "sound bgmSource: stop", "AlphaFilter alpha 0 -> 1", "play sabisiiMuraBGM", "もしもし", "[no face] すぐ行きます", "[no face]", "[no face] 「た、探偵だから", "ending: SWORD_TATE");
         Assert.Equal(4, Play.Lines(police));
+        play.Do("tap");
+        Assert.Contains("item panel: Tegami", play.Do("click tegami"));
     }
 
     [Fact]
