@@ -122,9 +122,6 @@ public class Scene {
                 Image(background, "Coin");
                 Image(background, "TapArea");
                 stage1.maouSlime.localScale = new Vector3(0.5f, 0.5f, 0.5f);
-                stage1.ika.SetActive(false);
-                stage1.panthu.SetActive(false);
-                stage1.hannnin.SetActive(false);
                 stage1.marchantCoin.color = new Color(1, 1, 1, 0);
                 break;
             case Stage2 stage2:
