@@ -400,7 +400,7 @@ public class Stage1 : Stage
         yield return Msg("はわわ",panthuKao, NewNovelScreenMgr.FaceType.Right);
         yield return Msg("これはこいつが犯人ですね！馬鹿なやつだ！盗んだパンツをかぶってくるなんて！",zyosyuKao, NewNovelScreenMgr.FaceType.Left);
         yield return Msg("まぁ、まてこれは真犯人の罠だ",tanteiKao, NewNovelScreenMgr.FaceType.Right);
-        yield return Msg("え？",tanteiKao, NewNovelScreenMgr.FaceType.Left);
+        yield return Msg("え？",zyosyuKao, NewNovelScreenMgr.FaceType.Left);
         yield return Msg("どんなバカでもさすがに盗んだパンツをかぶってくる犯人はいない。",tanteiKao, NewNovelScreenMgr.FaceType.Right);
         yield return Msg("これはおそらく真犯人がこいつに罪をかぶせるためにきづかないうちにかぶらされたんだよ", tanteiKao, NewNovelScreenMgr.FaceType.Right);
         yield return Msg("なるほど！さすがンナコ探偵！", zyosyuKao, NewNovelScreenMgr.FaceType.Left);
