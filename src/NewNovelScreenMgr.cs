@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
+using DG.Tweening;
 
 /// <summary>
 /// 会話画面です。セリフ、選択肢、アイテム入手、アニメをステージのコルーチンの中で見せます。
@@ -90,9 +91,9 @@ public class NewNovelScreenMgr : MonoBehaviour {
         }
     }
 
-    public IEnumerator Seq(DG.Tweening.Sequence seq) {
-        DG.Tweening.TweenExtensions.Play(seq);
-        while (!DG.Tweening.TweenExtensions.IsComplete(seq)) {
+    public IEnumerator Seq(Sequence seq) {
+        seq.Play();
+        while (!seq.IsComplete()) {
             yield return null;
         }
     }

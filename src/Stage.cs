@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
+using DG.Tweening;
 
 /// <summary>
 /// 各ステージの基底クラスです。アニメ調整用のユーティリティが入っています。
@@ -58,7 +59,7 @@ public class Stage : MonoBehaviour {
         yield return NewNovelScreenMgr.instance.Msg(msg, kao, faceType, closeMsgPanel);
     }
 
-    protected IEnumerator Seq(DG.Tweening.Sequence seq) {
+    protected IEnumerator Seq(Sequence seq) {
         NewNovelScreenMgr.instance.gameObject.SetActive(true);
         // Started on this stage, not on the manager, so the wait belongs to the stage's coroutine.
         yield return StartCoroutine(NewNovelScreenMgr.instance.Seq(seq));
@@ -101,11 +102,11 @@ public class Stage : MonoBehaviour {
         // The alpha is reset to zero first so the fade always starts from clear, even when an
         // earlier blackout left the filter black.
         filterImage.color = new Color32(0, 0, 0, 0);
-        var seq = DG.Tweening.DOTween.Sequence();
+        var seq = DOTween.Sequence();
         // The fade takes 2s and the hold 0.5s, so the screen is fully black for 2.5s before the
         // callback runs.
-        DG.Tweening.TweenSettingsExtensions.Append(seq, DG.Tweening.ShortcutExtensions46.DOFade(filterImage, 1f, 2f));
-        DG.Tweening.TweenSettingsExtensions.AppendInterval(seq, 0.5f);
+        seq.Append(filterImage.DOFade(1f, 2f));
+        seq.AppendInterval(0.5f);
         yield return NewNovelScreenMgr.instance.Seq(seq);
 
         // This BGM plays only after the fade ends, and it keeps playing through the callback's
@@ -132,9 +133,9 @@ public class Stage : MonoBehaviour {
         // 暗くしてからシーン遷移
         filterImage.gameObject.SetActive(true);
         filterImage.color = new Color32(0, 0, 0, 0);
-        var seq = DG.Tweening.DOTween.Sequence();
-        DG.Tweening.TweenSettingsExtensions.Append(seq, DG.Tweening.ShortcutExtensions46.DOFade(filterImage, 1f, 2f));
-        DG.Tweening.TweenSettingsExtensions.AppendInterval(seq, 0.5f);
+        var seq = DOTween.Sequence();
+        seq.Append(filterImage.DOFade(1f, 2f));
+        seq.AppendInterval(0.5f);
         yield return NewNovelScreenMgr.instance.Seq(seq);
         yield return callback;
         NewNovelScreenMgr.instance.HideMsgPanel();

@@ -212,7 +212,7 @@ public class Stage1 : Stage
         yield return Anim(slash, slashes, 0.02f);
         slash.gameObject.SetActive(false);
         var seq = DOTween.Sequence();
-        TweenSettingsExtensions.Append(seq, ShortcutExtensions46.DOFade(image, 0f, 0.5f));
+        seq.Append(image.DOFade(0f, 0.5f));
         yield return Seq(seq);
         slime.SetActive(false);
     }
@@ -292,10 +292,10 @@ public class Stage1 : Stage
 
         Globals.SetAlpha(marchantCoin, 1f);
         var seq = DOTween.Sequence();
-        TweenSettingsExtensions.AppendInterval(seq, 0.25f);
-        TweenSettingsExtensions.Append(seq, ShortcutExtensions46.DOFade(marchantCoin, 0, 0.75f));
+        seq.AppendInterval(0.25f);
+        seq.Append(marchantCoin.DOFade(0, 0.75f));
 
-        TweenSettingsExtensions.AppendCallback(seq, () =>
+        seq.AppendCallback(() =>
         {
             // The filter callback runs only when the sequence is played through Seq; both branches
             // do this.
@@ -314,11 +314,11 @@ public class Stage1 : Stage
             seq = DOTween.Sequence();
             // The sword is activated inside the sequence, so it appears just as its fade from
             // alpha 0 (set in OnEnable) begins.
-            TweenSettingsExtensions.AppendCallback(seq, () =>
+            seq.AppendCallback(() =>
             {
                 sword.gameObject.SetActive(true);
             });
-            TweenSettingsExtensions.Append(seq, ShortcutExtensions46.DOFade(sword, 1f, 1f));
+            seq.Append(sword.DOFade(1f, 1f));
 
             yield return Seq(seq);
             yield break;
