@@ -157,10 +157,9 @@ public class Stage1 : Stage
     {
         // The item is spent only when boughtDokukesi is true, and that field is never set in this
         // class, so the coin stays and can be dropped again.
-        var consume = this.boughtDokukesi;
-        var dokukesi = stageScreenMgr.UseItem(coinDef.itemName, consume);
+        var used = stageScreenMgr.UseItem(coinDef.itemName, boughtDokukesi);
         // Dropping without the item in hand does nothing and leaves shimimiseta unchanged.
-        if (!dokukesi)
+        if (!used)
         {
             yield break;
         }
@@ -363,9 +362,8 @@ public class Stage1 : Stage
             yield break;
         }
 
-        var consume = this.boughtDokukesi;
-        var dokukesi = stageScreenMgr.UseItem(coinDef.itemName, consume);
-        if (!dokukesi)
+        var used = stageScreenMgr.UseItem(coinDef.itemName, boughtDokukesi);
+        if (!used)
         {
             yield break;
         }
@@ -418,9 +416,8 @@ public class Stage1 : Stage
             yield break;
         }
 
-        var consume = this.boughtDokukesi;
-        var dokukesi = stageScreenMgr.UseItem(coinDef.itemName, consume);
-        if (!dokukesi)
+        var used = stageScreenMgr.UseItem(coinDef.itemName, boughtDokukesi);
+        if (!used)
         {
             yield break;
         }
@@ -468,9 +465,8 @@ public class Stage1 : Stage
             yield break;
         }
         
-        var consume = this.boughtDokukesi;
-        var dokukesi = stageScreenMgr.UseItem(coinDef.itemName, consume);
-        if (!dokukesi)
+        var used = stageScreenMgr.UseItem(coinDef.itemName, boughtDokukesi);
+        if (!used)
         {
             yield break;
         }

@@ -383,9 +383,8 @@ public class Stage2 : Stage {
 			yield break;
 		}
 		// プリン
-		bool consume = boughtDokukesi;
-		bool dokukesi = stageScreenMgr.UseItem (Purin.itemName, consume);
-		if (!dokukesi) {
+		bool purin = stageScreenMgr.UseItem (Purin.itemName, boughtDokukesi);
+		if (!purin) {
 			yield break;
 		}
 		if(!boughtDokukesi){

@@ -135,8 +135,8 @@ public class Stage4 : Stage {
 	System.Collections.IEnumerator Dropnetyan(){
 		// The pudding is not consumed. Giving it to the sister hides her, so it can be given only
 		// once.
-		bool netyan = stageScreenMgr.UseItem (PurinDef.itemName, false);
-		if (netyan) {
+		bool purin = stageScreenMgr.UseItem (PurinDef.itemName, false);
+		if (purin) {
 			yield return Msg ("なにこれ？あんたの分でしょ", netyanKao, NewNovelScreenMgr.FaceType.Left);
 			yield return Msg ("あげるよ", bokuKao, NewNovelScreenMgr.FaceType.Right);
 			yield return Msg ("まじで！ありがと！スプーンとってこよ！", netyanKao, NewNovelScreenMgr.FaceType.Left);

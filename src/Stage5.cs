@@ -114,9 +114,9 @@ public class Stage5 : Stage {
     /// </summary>
     IEnumerator DropHime()
     {
-        bool Take = stageScreenMgr.UseItem(TakeDef.itemName);
+        bool take = stageScreenMgr.UseItem(TakeDef.itemName);
 
-        if (Take)
+        if (take)
         {
 
             yield return Msg("それは竹！？キノコランドにそんなものがあるなんて･･･", himeKao, NewNovelScreenMgr.FaceType.Left);
@@ -175,11 +175,11 @@ public class Stage5 : Stage {
     IEnumerator Droptakenoko()
 
     {
-        bool Take2 = stageScreenMgr.UseItem(TakeDef.itemName);
+        bool take = stageScreenMgr.UseItem(TakeDef.itemName);
 
 
 
-        if (Take2)
+        if (take)
 
         {
             yield return Msg("それは･･･なんたけ？", takenokoKao, NewNovelScreenMgr.FaceType.Left);

@@ -124,11 +124,11 @@ public class Stage6 : Stage {
     IEnumerator DropOtoko()
 
     {
-        bool Otoko = stageScreenMgr.UseItem(SeisuiDef.itemName);
+        bool seisui = stageScreenMgr.UseItem(SeisuiDef.itemName);
 
 
 
-        if (Otoko)
+        if (seisui)
 
         {
             yield return Msg("なにしやがる！なんかくせぇ！！", otokoKao, NewNovelScreenMgr.FaceType.Left);
@@ -148,11 +148,11 @@ public class Stage6 : Stage {
     IEnumerator DropOnna()
 
     {
-        bool Otoko = stageScreenMgr.UseItem(SeisuiDef.itemName);
+        bool seisui = stageScreenMgr.UseItem(SeisuiDef.itemName);
 
 
 
-        if (Otoko)
+        if (seisui)
 
         {
             yield return Msg("なにすんのよ！！服がぬれちゃったじゃないの！！セクハラよ！！", onnaKao, NewNovelScreenMgr.FaceType.Left);
@@ -173,11 +173,11 @@ public class Stage6 : Stage {
     IEnumerator Dropzonnbi()
 
     {
-        bool Otoko = stageScreenMgr.UseItem(SeisuiDef.itemName);
+        bool seisui = stageScreenMgr.UseItem(SeisuiDef.itemName);
 
 
 
-        if (Otoko)
+        if (seisui)
 
         {
             App.instance.PlaySE(App.instance.seisuiSE);

@@ -121,11 +121,11 @@ public class Stage7 : Stage {
     IEnumerator Dropsister()
 
     {
-        bool Honee = stageScreenMgr.UseItem(HoneDef.itemName);
+        bool hone = stageScreenMgr.UseItem(HoneDef.itemName);
 
 
 
-        if (Honee)
+        if (hone)
 
         {
             // Unpaid: she refuses. The UseItem call above has already run, so this branch depends
@@ -166,9 +166,9 @@ public class Stage7 : Stage {
 
         // The extra true argument separates this call from the other UseItem calls; paying only
         // sets honeflg, so the bones must be handed over again afterwards.
-        bool satutabaa = stageScreenMgr.UseItem(satutabaDef.itemName, true);
+        bool satutaba = stageScreenMgr.UseItem(satutabaDef.itemName, true);
 
-        if (satutabaa)
+        if (satutaba)
         {
             yield return Msg("これは･･･！！寄付として受け取っておきまーす。", sisterKao, NewNovelScreenMgr.FaceType.Left);
             honeflg = 1;
@@ -246,8 +246,8 @@ public class Stage7 : Stage {
     }
     IEnumerator Dropyuusha()
     {
-        bool Monsastr = stageScreenMgr.UseItem(MonsterDef.itemName);
-        if (Monsastr)
+        bool monster = stageScreenMgr.UseItem(MonsterDef.itemName);
+        if (monster)
         {
             yield return Msg("勇者さん、この方と戦闘する際にあなた薬草を使いましたね？", tanteiKao, NewNovelScreenMgr.FaceType.Left);
             yield return Msg("な、なんで生き返ってるんだ！！ちくしょう！！まさか、ばれるなんて！", yuushaKao, NewNovelScreenMgr.FaceType.Right);
