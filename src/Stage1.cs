@@ -224,7 +224,7 @@ public class Stage1 : Stage
     // コインをクリックしてアイテム入手
     System.Collections.IEnumerator ClickCoin(GameObject coin)
     {
-        coin.gameObject.SetActive(false);
+        coin.SetActive(false);
 
         yield return GetItem(coinDef);
 

@@ -193,7 +193,7 @@ public class Stage2 : Stage {
 		}
 		girl.sprite = poisoneGirlSprite;
 		seiken.gameObject.SetActive (false);
-		Globals.SetAlpha (seiken.GetComponent<Image> (), 0.0f);
+		Globals.SetAlpha (seiken, 0.0f);
 
 		gotPaint = false;
 		slimePainteds.Clear ();
